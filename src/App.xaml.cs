@@ -1,0 +1,19 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+
+namespace WinoseLauncher
+{
+    // <summary>
+    // App
+    // </summary>
+    public partial class App : Application
+    {
+
+        /// <summary>
+        /// Empty constructor; the application object needs no setup of its own here.
+        /// </summary>
+        public App()
+        {
+        }
+    }
+}
