@@ -1,6 +1,8 @@
 using System.CodeDom.Compiler;
 using System.Windows;
 
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace WinoseLauncher
 {
     // <summary>

@@ -86,7 +86,7 @@ namespace WinoseLauncher
             // leaves the dialog unchanged.
             if (!FileUtils.CheckWinoseLocation(LegacyLocation))
             {
-                MessageBox.Show(this, Resources.NoValidWinoseError, Resources.ErrorLabel, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(this, Properties.Resources.NoValidWinoseError, Properties.Resources.ErrorLabel, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 

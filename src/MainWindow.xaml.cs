@@ -58,6 +58,11 @@ namespace WinoseLauncher
 
             Logger.Debug("Base Path " + FileUtils.ExecutableBasePath);
             Logger.Debug("Python Binary " + FileUtils.PythonBinary);
+
+            if (Settings.AutoStart && Settings.HasDataBasePath)
+            {
+                StartStopButton_Click(this, null);
+            }
         }
 
         private void SelectDatabaseFolderButton_OnClick(object sender, RoutedEventArgs e)
@@ -78,7 +83,7 @@ namespace WinoseLauncher
                 }
                 else
                 {
-                    MessageBox.Show(this, Resources.PathNotWritable, Resources.ErrorLabel, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(this, Properties.Resources.PathNotWritable, Properties.Resources.ErrorLabel, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -150,7 +155,7 @@ namespace WinoseLauncher
             {
                 // Cancel is the default button, so pressing Enter keeps the window open and the
                 // server running.
-                if (MessageBox.Show(this, Resources.ExitWarning, Resources.WarningLabel, MessageBoxButton.OKCancel, MessageBoxImage.Warning, MessageBoxResult.Cancel) == MessageBoxResult.Cancel)
+                if (MessageBox.Show(this, Properties.Resources.ExitWarning, Properties.Resources.WarningLabel, MessageBoxButton.OKCancel, MessageBoxImage.Warning, MessageBoxResult.Cancel) == MessageBoxResult.Cancel)
                 {
                     e.Cancel = true;
                 }
