@@ -90,6 +90,12 @@ namespace WinoseLauncher
                 return;
             }
 
+            if (string.IsNullOrEmpty(ExportDestination))
+            {
+                MessageBox.Show(this, Properties.Resources.PathNotWritable, Properties.Resources.ErrorLabel, MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
             try
             {
                 ExportRunningPanel.Visibility = Visibility.Visible;
@@ -148,6 +154,7 @@ namespace WinoseLauncher
         private void ExportProcess_Exited(object sender, EventArgs e)
         {
             MainWindow.Logger.Info("Export process exited.");
+            ((Process)sender).Dispose();
 
             // Exited is raised off the UI thread, so control changes must go through the
             // Dispatcher.
