@@ -117,7 +117,7 @@ namespace WinoseLauncher
                 // Winose\docs".
                 var legacyFolderDocs = "\"" + LegacyLocation + "docs\"";
                 var exportFolderDocs = "\"" + ExportDestination + "docs\"";
-                var exportFile2 = "\"" + ExportDestination + "export.json\"";
+                var exportTargetFile = "\"" + ExportDestination + "export.json\"";
                 var cmdToRun = "\"" + LegacyLocation + "python\\python\"";
                 var cmdArgs = "\"" + LegacyLocation + "winose\\manage.py\"";
 
@@ -127,7 +127,7 @@ namespace WinoseLauncher
                 exportProcess.StartInfo.EnvironmentVariables.Add("EXPORT_DESTINATION", "\"" + ExportDestination + "\"");
                 exportProcess.StartInfo.EnvironmentVariables.Add("LEGACY_FOLDER_DOCS", legacyFolderDocs);
                 exportProcess.StartInfo.EnvironmentVariables.Add("EXPORT_DESTINATION_DOCS", exportFolderDocs);
-                exportProcess.StartInfo.EnvironmentVariables.Add("EXPORT_TARGET_FILE", exportFile2);
+                exportProcess.StartInfo.EnvironmentVariables.Add("EXPORT_TARGET_FILE", exportTargetFile);
                 exportProcess.StartInfo.EnvironmentVariables.Add("CMD_TO_RUN", cmdToRun);
                 exportProcess.StartInfo.EnvironmentVariables.Add("CMD_ARGS", cmdArgs);
                 exportProcess.StartInfo.EnvironmentVariables.Add("DJANGO_SETTINGS_MODULE", "wnsq.settings_prod");
