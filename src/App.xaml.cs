@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using System.Windows;
 
 [assembly: log4net.Config.XmlConfigurator]

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using WinoseLauncher.Properties;
 
 namespace WinoseLauncher
 {

@@ -4,10 +4,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using log4net;
-using log4net.Appender;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using WinoseLauncher.ProcessUtils;
-using WinoseLauncher.Properties;
 
 namespace WinoseLauncher
 {
